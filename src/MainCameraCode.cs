@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MainCameraCode : MonoBehaviour {
+
+	void Start () {
+		DontDestroyOnLoad(this);
+	}
+}
