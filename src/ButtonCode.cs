@@ -69,8 +69,7 @@ public class ButtonCode : MonoBehaviour {
 
 		//For each host displays it's user alias
 		for(int i = 0; i < hostData.Length; i++) {
-			avaliableChats.CreateItem(serverButton, hostData[i].gameName);
-			serverButton.GetComponent<ButtonInfo>().buttonInt = i;
+			avaliableChats.CreateItem(serverButton, hostData[i].gameName).GetComponent<ButtonInfo>().buttonInt = i;
 			Debug.Log("New Button GUID: " + serverButton.GetComponent<ButtonInfo>().guidInformation);
 			Debug.Log("Referencing: " + serverButton.gameObject.name);
 		}

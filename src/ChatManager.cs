@@ -45,7 +45,7 @@ public class ChatManager : MonoBehaviour {
 	void Post() {
 		string sendMessage = allText.Text + "\n" + userName + ": " + userMessage.Text;
 		
-		networkView.RPC("MessageToPost", RPCMode.Others, sendMessage);
+		networkView.RPC("MessageToPost", RPCMode.All, sendMessage);
 		userMessage.Text = string.Empty;
 		
 		

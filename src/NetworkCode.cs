@@ -27,7 +27,7 @@ public class NetworkCode : MonoBehaviour {
 		listenPort = GameObject.FindGameObjectWithTag("listenPort");
 		
 		//If the stored userAlias isnt the default
-		if(PlayerPrefs.GetString("User Name") != "chat alias") {
+		if(PlayerPrefs.GetString("User Name", "chat alias") != "chat alias") {
 			// Set the userAlias variable to the stored username
 			userAlias = PlayerPrefs.GetString("User Name");
 			
