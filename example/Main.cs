@@ -1,5 +1,4 @@
-// The start: it plays Unity's part. It builds the objects of the Menu and Chat levels, runs the frames,
-// turns each typed line into the tap or key that the screen would get, and prints what the screen shows.
+// The start: it plays Unity's part, builds the levels, turns typed lines into taps and keys, and prints the screen.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -7,8 +6,7 @@ using UnityEngine;
 
 public static class Program {
 	static ButtonCode buttons;
-	static SpriteText alias;
-	static SpriteText port;
+	static SpriteText alias, port;
 	static ChatManager chat;
 	static string shown = "";
 
@@ -18,7 +16,7 @@ public static class Program {
 		Task<string> typed = Task.Run(Console.ReadLine);
 		while(true) {
 			Application.Frame();
-			// Prints the transcript's last line each time it changes
+			// The transcript's last line, each time it changes
 			if(chat != null && chat.allText.Text != shown) {
 				shown = chat.allText.Text;
 				Console.WriteLine(shown.Substring(shown.LastIndexOf('\n') + 1));

@@ -35,10 +35,8 @@ public class UIScrollList : MonoBehaviour {
 	public List<UIListItem> items = new List<UIListItem>();
 
 	public void ClearList(bool destroy) {
-		foreach(UIListItem item in items) {
-			if(destroy) {
-				GameObject.scene.Remove(item.gameObject);
-			}
+		if(destroy) {
+			items.ForEach(item => GameObject.scene.Remove(item.gameObject));
 		}
 		items.Clear();
 	}

@@ -1,5 +1,4 @@
-// A plain stand-in for the Unity engine: what kirei chat's scripts call, and a frame for the start to run.
-// Network joins copies of the program on this machine over loopback; the master server is a folder.
+// A plain stand-in for the Unity engine. Network joins copies on this machine over loopback; the master server is a folder.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -19,8 +18,7 @@ namespace UnityEngine {
 	public class GameObject {
 		// The objects of the loaded level
 		public static List<GameObject> scene = new List<GameObject>();
-		public string name;
-		public string tag;
+		public string name, tag;
 		internal bool kept;
 		internal List<MonoBehaviour> components = new List<MonoBehaviour>();
 
@@ -43,11 +41,7 @@ namespace UnityEngine {
 			return component;
 		}
 
-		public void SendMessage(string methodName, object value = null) {
-			foreach(MonoBehaviour component in components.ToArray()) {
-				MonoBehaviour.Call(component, methodName, value);
-			}
-		}
+		public void SendMessage(string methodName, object value = null) => components.ToList().ForEach(c => MonoBehaviour.Call(c, methodName, value));
 	}
 
 	public class MonoBehaviour {
@@ -65,11 +59,8 @@ namespace UnityEngine {
 		// Copies an object, its components with their field values, into the level
 		public static GameObject Instantiate(GameObject original) {
 			GameObject copy = new GameObject(original.name, original.tag);
-			foreach(MonoBehaviour component in original.components) {
-				MonoBehaviour clone = (MonoBehaviour)component.MemberwiseClone();
-				clone.gameObject = copy;
-				copy.components.Add(clone);
-			}
+			copy.components = original.components.Select(c => (MonoBehaviour)c.MemberwiseClone()).ToList();
+			copy.components.ForEach(c => c.gameObject = copy);
 			return copy;
 		}
 
@@ -86,7 +77,7 @@ namespace UnityEngine {
 	}
 
 	public static class Application {
-		// Builds the objects of the named level; the start sets it
+		// Set by the start: builds the named level
 		public static Action<string> build;
 
 		public static void LoadLevel(string name) {
@@ -96,14 +87,11 @@ namespace UnityEngine {
 
 		public static void Quit() => Environment.Exit(0);
 
-		// One frame: Start for each new component, Update, then the coroutines and what the network brought
+		// One frame: Start for new components, else Update; then the coroutines and what the network brought
 		public static void Frame() {
 			foreach(MonoBehaviour component in GameObject.scene.SelectMany(o => o.components).ToArray()) {
-				if(!component.started) {
-					component.started = true;
-					MonoBehaviour.Call(component, "Start");
-				}
-				MonoBehaviour.Call(component, "Update");
+				MonoBehaviour.Call(component, component.started ? "Update" : "Start");
+				component.started = true;
 			}
 			MonoBehaviour.coroutines.RemoveAll(r => !(r.Current is WaitForSeconds wait && wait.end > DateTime.Now) && !r.MoveNext());
 			for(Action run; Network.received.TryDequeue(out run);) {
@@ -150,10 +138,8 @@ namespace UnityEngine {
 		public static void RequestHostList(string type) => gameType = type;
 		public static void ClearHostList() => gameType = null;
 
-		public static HostData[] PollHostList() {
-			return (from file in Directory.GetFiles(folder) let host = File.ReadAllLines(file) where host[0] == gameType
-				select new HostData { gameName = host[1], guid = Path.GetFileName(file) }).ToArray();
-		}
+		public static HostData[] PollHostList() => (from file in Directory.GetFiles(folder) let host = File.ReadAllLines(file) where host[0] == gameType
+			select new HostData { gameName = host[1], guid = Path.GetFileName(file) }).ToArray();
 	}
 
 	public static class Network {
