@@ -43,7 +43,7 @@ public class ChatManager : MonoBehaviour {
 	}
 	
 	void Post() {
-		string sendMessage = allText.Text + "\n" + userName + ": " + userMessage.Text;
+		string sendMessage = userName + ": " + userMessage.Text;
 		
 		networkView.RPC("MessageToPost", RPCMode.All, sendMessage);
 		userMessage.Text = string.Empty;
@@ -51,14 +51,14 @@ public class ChatManager : MonoBehaviour {
 		
 		//Writes to text file
         using (StreamWriter streamWriter = File.CreateText(chatLogFile)) {
-            streamWriter.WriteLine(sendMessage);
+            streamWriter.WriteLine(allText.Text);
         }
 		
 	}
 	
 	[RPC]
 	void MessageToPost(string message) {
-		allText.Text = message;
+		allText.Text += "\n" + message;
 	}
 	
 }

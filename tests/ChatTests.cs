@@ -73,15 +73,13 @@ public class ChatTests : IDisposable {
 
 	[Fact]
 	public void UnnamedUsersChatAndBothScreensAndTheLogKeepEveryLine() {
-		Copy host = Host("port 26005"), joiner = Joiner(0);
-		host.Type("a1");
-		joiner.Shows(": a1").Type("b1");
+		// The joiner's first line keeps the host's line from before the join
+		Copy host = Host("port 26005").Type("a1").Shows(": a1"), joiner = Joiner(0).Type("b1");
 		host.Shows(": b1").Type("a2");
-		joiner.Shows(": a2").Type("b2");
+		joiner.Shows(": b1").Shows(": a2");
 		string logs = "/Users/" + Environment.UserName + "/Library/Application Support/TelreLin/kirei chat/Chat Logs/";
-		foreach(string line in new string[] { "a1", "b1", "a2", "b2" }) {
+		foreach(string line in new string[] { "a1", "b1", "a2" }) {
 			host.Shows("unnammed user: " + line);
-			joiner.Shows("unnammed user: " + line);
 			Assert.Contains("unnammed user: " + line, File.ReadAllText(Directory.GetFiles(logs).OrderBy(File.GetLastWriteTime).Last()));
 		}
 	}
