@@ -1,4 +1,4 @@
-// The start: it plays Unity's part, builds the levels, turns typed lines into taps and keys, and prints the screen.
+// The start: plays Unity's part, builds the levels, turns typed lines into taps and keys.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -32,7 +32,7 @@ public static class Program {
 		}
 	}
 
-	// A line typed on the Chat level is a message followed by Return; on the menu, a command
+	// On the Chat level a line is a message and Return; on the menu, a command
 	static void Type(string line) {
 		string[] words = line.Split(' ', 2);
 		if(chat != null) {
@@ -45,7 +45,7 @@ public static class Program {
 			case "port": port.Text = words[1]; break;
 			case "max": buttons.SendMessage("MaxConnections"); break;
 			case "start": buttons.SendMessage("StartChat"); break;
-			case "list": buttons.SendMessage("JoinChat"); break;
+			case "list": buttons.SendMessage("JoinChat"); while(MonoBehaviour.coroutines.Count > 0) Application.Frame(); break;
 			case "join": buttons.avaliableChats.items[int.Parse(words[1])].Tap(); break;
 			case "quit": buttons.SendMessage("End"); break;
 		}
@@ -64,7 +64,7 @@ public static class Program {
 			Console.WriteLine("Chat level opened");
 			return;
 		}
-		// "uimanager" comes before "Network", so that ButtonCode takes the alias field's default first
+		// Before "Network", so that ButtonCode takes the alias field's default first
 		buttons = new GameObject("UI Manager", "uimanager").AddComponent<ButtonCode>();
 		buttons.chatName = new GameObject("Chat Alias", "name");
 		alias = buttons.chatName.AddComponent<SpriteText>();

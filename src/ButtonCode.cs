@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class ButtonCode : MonoBehaviour {
 	
@@ -22,6 +23,9 @@ public class ButtonCode : MonoBehaviour {
 	
 	// A number that keeps track of what state the connection size is in
 	int state = 4;
+	
+	//Set when the host list has come
+	bool hostListReceived;
 	
 	
 	//Called once when the game starts
@@ -59,12 +63,16 @@ public class ButtonCode : MonoBehaviour {
 	}
 	
 	// This displays the chatrooms avaliable
-	void JoinChat() {
+	IEnumerator JoinChat() {
 		// Resets the list of available chats (to stop chats repeating)
 		avaliableChats.ClearList(true);
 		
 		// Asks the Master Server for how many hosts there are running of this game
+		hostListReceived = false;
 		MasterServer.RequestHostList("kirei chat");
+		while(!hostListReceived) {
+			yield return null;
+		}
 		hostData = MasterServer.PollHostList();
 
 		//For each host displays it's user alias
@@ -114,6 +122,12 @@ public class ButtonCode : MonoBehaviour {
 				break;
 		}
 		
+	}
+	
+	void OnMasterServerEvent(MasterServerEvent msEvent) {
+		if(msEvent == MasterServerEvent.HostListReceived) {
+			hostListReceived = true;
+		}
 	}
 	
 	//This closes the game (c# version)

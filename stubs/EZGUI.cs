@@ -1,11 +1,11 @@
-// A small working stand-in for the EZ GUI controls that kirei chat's scripts use.
+// A small working stand-in for the EZ GUI controls that the scripts use.
 using System.Collections.Generic;
 using UnityEngine;
 
 public delegate void EZInputDelegate(ref POINTER_INFO ptr);
 
 public struct POINTER_INFO {
-	public enum INPUT_EVENT { NO_CHANGE, TAP }
+	public enum INPUT_EVENT { TAP }
 	public INPUT_EVENT evt;
 }
 
@@ -20,7 +20,7 @@ public class SpriteText : MonoBehaviour {
 
 public class UITextField : SpriteText {}
 
-// An item of a UIScrollList; a tap on it reaches the delegates added to it
+// A UIScrollList item; a tap reaches its delegates
 public class UIListItem : SpriteText, IUIObject {
 	EZInputDelegate input;
 	public void AddInputDelegate(EZInputDelegate del) => input += del;
@@ -35,13 +35,11 @@ public class UIScrollList : MonoBehaviour {
 	public List<UIListItem> items = new List<UIListItem>();
 
 	public void ClearList(bool destroy) {
-		if(destroy) {
-			items.ForEach(item => GameObject.scene.Remove(item.gameObject));
-		}
+		items.ForEach(item => GameObject.scene.Remove(item.gameObject));
 		items.Clear();
 	}
 
-	// Copies the prefab into the level as a new item showing the text
+	// Copies the prefab into the level as an item showing the text
 	public UIListItem CreateItem(GameObject prefab, string text) {
 		UIListItem item = Instantiate(prefab).GetComponent<UIListItem>();
 		item.Text = text;

@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine. Network joins copies on this machine over loopback; the master server is a folder.
+// A plain stand-in for Unity: copies on this machine join over loopback; the master server is a folder.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -12,8 +12,9 @@ using System.Threading.Tasks;
 
 namespace UnityEngine {
 	public class RPC : Attribute {}
-	public enum RPCMode { Others, All }
+	public enum RPCMode { All }
 	public enum KeyCode { None, Return }
+	public enum MasterServerEvent { HostListReceived }
 
 	public class GameObject {
 		// The objects of the loaded level
@@ -41,7 +42,7 @@ namespace UnityEngine {
 			return component;
 		}
 
-		public void SendMessage(string methodName, object value = null) => components.ToList().ForEach(c => MonoBehaviour.Call(c, methodName, value));
+		public void SendMessage(string methodName, object value = null) => components.ForEach(c => MonoBehaviour.Call(c, methodName, value));
 	}
 
 	public class MonoBehaviour {
@@ -53,10 +54,10 @@ namespace UnityEngine {
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public object GetComponent(Type type) => gameObject.GetComponent(type);
 		public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
-		public void StartCoroutine(string methodName) => coroutines.Add((IEnumerator)Call(this, methodName));
+		public void StartCoroutine(string methodName) => Call(this, methodName);
 		public static void DontDestroyOnLoad(MonoBehaviour target) => target.gameObject.kept = true;
 
-		// Copies an object, its components with their field values, into the level
+		// Copies an object and its components into the level
 		public static GameObject Instantiate(GameObject original) {
 			GameObject copy = new GameObject(original.name, original.tag);
 			copy.components = original.components.Select(c => (MonoBehaviour)c.MemberwiseClone()).ToList();
@@ -64,10 +65,12 @@ namespace UnityEngine {
 			return copy;
 		}
 
-		// Calls the named method, private ones too, passing the value where it takes one
-		internal static object Call(object target, string methodName, object value = null) {
+		// Calls the named method with the value where it takes one; one that yields becomes a coroutine
+		internal static void Call(object target, string methodName, object value = null) {
 			MethodInfo method = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			return method?.Invoke(target, method.GetParameters().Length == 0 ? null : new object[] { value });
+			if(method?.Invoke(target, method.GetParameters().Length == 0 ? null : new object[] { value }) is IEnumerator routine) {
+				coroutines.Add(routine);
+			}
 		}
 	}
 
@@ -87,7 +90,7 @@ namespace UnityEngine {
 
 		public static void Quit() => Environment.Exit(0);
 
-		// One frame: Start for new components, else Update; then the coroutines and what the network brought
+		// One frame: Start or Update, the coroutines, then what the network brought
 		public static void Frame() {
 			foreach(MonoBehaviour component in GameObject.scene.SelectMany(o => o.components).ToArray()) {
 				MonoBehaviour.Call(component, component.started ? "Update" : "Start");
@@ -112,10 +115,10 @@ namespace UnityEngine {
 	}
 
 	public static class PlayerPrefs {
-		// kirei chat's config folder, a file in it for each key
-		internal static string folder = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "kirei chat")).FullName;
-		public static string GetString(string key, string defaultValue = "") => File.Exists(Path.Combine(folder, key)) ? File.ReadAllText(Path.Combine(folder, key)) : defaultValue;
-		public static void SetString(string key, string value) => File.WriteAllText(Path.Combine(folder, key), value);
+		// A file for each key in kirei chat's config folder
+		internal static string folder = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "kirei chat")).FullName + "/";
+		public static string GetString(string key, string defaultValue = "") => File.Exists(folder + key) ? File.ReadAllText(folder + key) : defaultValue;
+		public static void SetString(string key, string value) => File.WriteAllText(folder + key, value);
 	}
 
 	public class HostData {
@@ -124,9 +127,9 @@ namespace UnityEngine {
 	}
 
 	public static class MasterServer {
-		// A file for each host, named by its guid (its port on this machine), holding its game type and name
+		// A file per host, named by its guid (its port here), holding its game type and name
 		static string folder = Directory.CreateDirectory(Path.Combine(PlayerPrefs.folder, "hosts")).FullName;
-		static string gameType;
+		static HostData[] hostList = new HostData[0];
 		public static int updateRate;
 
 		public static void RegisterHost(string type, string name, string comment) {
@@ -135,16 +138,23 @@ namespace UnityEngine {
 			AppDomain.CurrentDomain.ProcessExit += (sender, e) => File.Delete(file);
 		}
 
-		public static void RequestHostList(string type) => gameType = type;
-		public static void ClearHostList() => gameType = null;
+		// The hosts come on the next frame, told to every object
+		public static void RequestHostList(string type) {
+			HostData[] list = (from file in Directory.GetFiles(folder).Order() let host = File.ReadAllLines(file) where host[0] == type
+				select new HostData { gameName = host[1], guid = Path.GetFileName(file) }).ToArray();
+			Network.received.Enqueue(() => {
+				hostList = list;
+				GameObject.scene.ForEach(o => o.SendMessage("OnMasterServerEvent", MasterServerEvent.HostListReceived));
+			});
+		}
 
-		public static HostData[] PollHostList() => (from file in Directory.GetFiles(folder) let host = File.ReadAllLines(file) where host[0] == gameType
-			select new HostData { gameName = host[1], guid = Path.GetFileName(file) }).ToArray();
+		public static void ClearHostList() => hostList = new HostData[0];
+		public static HostData[] PollHostList() => hostList;
 	}
 
 	public static class Network {
 		internal static int port;
-		// The players joined to this one, and what they sent, to run on the next frame
+		// The joined players, and what they sent, to run on the next frame
 		static List<BinaryWriter> players = new List<BinaryWriter>();
 		internal static ConcurrentQueue<Action> received = new ConcurrentQueue<Action>();
 
@@ -188,7 +198,7 @@ namespace UnityEngine {
 				try {
 					while(true) {
 						string name = reader.ReadString(), value = reader.ReadString();
-						// Runs on the level's object with the NetworkView, and goes on to the other players
+						// Runs on the NetworkView's object and goes on to the other players
 						received.Enqueue(() => {
 							GameObject.scene.Find(o => o.GetComponent<NetworkView>() != null)?.SendMessage(name, value);
 							Send(name, value, writer);
@@ -201,7 +211,7 @@ namespace UnityEngine {
 			});
 		}
 
-		// Sends an RPC to every joined player but the one it came from
+		// Sends an RPC to every player but the one it came from
 		internal static void Send(string name, string value, BinaryWriter from = null) {
 			lock(players) {
 				foreach(BinaryWriter player in players.Where(p => p != from)) {
@@ -214,9 +224,7 @@ namespace UnityEngine {
 
 	public class NetworkView : MonoBehaviour {
 		public void RPC(string name, RPCMode mode, params object[] args) {
-			if(mode == RPCMode.All) {
-				SendMessage(name, args[0]);
-			}
+			SendMessage(name, args[0]);
 			Network.Send(name, (string)args[0]);
 		}
 	}

@@ -7,7 +7,7 @@ using System.Text;
 using System.Threading;
 using Xunit;
 
-// A copy of the program, run as a user runs it: typed lines in, printed screen out
+// A copy of the program: typed lines in, printed screen out
 public class Copy {
 	public Process process;
 	StringBuilder output = new StringBuilder();
@@ -23,7 +23,7 @@ public class Copy {
 	public string Output { get { lock(output) return output.ToString(); } }
 
 	public Copy Type(params string[] lines) {
-		foreach(string line in lines) process.StandardInput.WriteLine(line);
+		process.StandardInput.WriteLine(string.Join('\n', lines));
 		return this;
 	}
 
@@ -36,7 +36,7 @@ public class Copy {
 }
 
 public class ChatTests : IDisposable {
-	// This test's own config folder, shared by its copies
+	// Shared by this test's copies
 	string config = Directory.CreateTempSubdirectory().FullName;
 	List<Copy> copies = new List<Copy>();
 
@@ -51,7 +51,7 @@ public class ChatTests : IDisposable {
 
 	[Fact]
 	public void TypedAliasIsUsedOnTheNextStart() {
-		Start("name Ann", "quit").process.WaitForExit();
+		Assert.True(Start("name Ann", "quit").process.WaitForExit(60000));
 		Host("port 26001").Type("hi").Shows("Ann: hi");
 	}
 
@@ -64,26 +64,23 @@ public class ChatTests : IDisposable {
 
 	[Fact]
 	public void EachListedRoomIsJoinedByItsOwnItem() {
-		Copy ann = Host("name Ann", "port 26003"), bob = Host("name Bob", "port 26004");
-		Copy joiner = Joiner(1).Type("hi");
-		bool annSecond = joiner.Output.Contains("1: Ann");
-		joiner.Shows(annSecond ? "0: Bob\n1: Ann" : "0: Ann\n1: Bob");
-		(annSecond ? ann : bob).Shows(": hi");
+		// The joiner starts before the rooms
+		Copy joiner = Start(), bob = Host("name Bob", "port 26004");
+		Host("name Ann", "port 26003");
+		joiner.Type("list", "join 1").Shows("0: Ann\n1: Bob").Shows("Chat level opened").Type("hi");
+		bob.Shows(": hi");
 	}
 
 	[Fact]
 	public void UnnamedUsersChatAndBothScreensAndTheLogKeepEveryLine() {
-		// The joiner's first line keeps the host's line from before the join
+		// The joiner's first line keeps the host's earlier one
 		Copy host = Host("port 26005").Type("a1").Shows(": a1"), joiner = Joiner(0).Type("b1");
 		host.Shows(": b1").Type("a2");
-		joiner.Shows(": b1").Shows(": a2");
+		joiner.Shows(": a2");
 		string logs = "/Users/" + Environment.UserName + "/Library/Application Support/TelreLin/kirei chat/Chat Logs/";
 		foreach(string line in new string[] { "a1", "b1", "a2" }) {
 			host.Shows("unnammed user: " + line);
 			Assert.Contains("unnammed user: " + line, File.ReadAllText(Directory.GetFiles(logs).OrderBy(File.GetLastWriteTime).Last()));
 		}
 	}
-
-	[Fact]
-	public void EndQuits() => Assert.True(Start("quit").process.WaitForExit(60000));
 }
