@@ -79,7 +79,7 @@ public class ButtonCode : MonoBehaviour {
 		for(int i = 0; i < hostData.Length; i++) {
 			avaliableChats.CreateItem(serverButton, hostData[i].gameName).GetComponent<ButtonInfo>().buttonInt = i;
 			Debug.Log("New Button GUID: " + serverButton.GetComponent<ButtonInfo>().guidInformation);
-			Debug.Log("Referencing: " + serverButton.gameObject.name);
+			Debug.Log("Referencing: " + serverButton.name);
 		}
 		
 		MasterServer.ClearHostList();

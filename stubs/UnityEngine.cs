@@ -29,7 +29,6 @@ namespace UnityEngine {
 			scene.Add(this);
 		}
 
-		public GameObject gameObject => this;
 		public static GameObject Find(string name) => scene.Find(o => o.name == name);
 		public static GameObject FindGameObjectWithTag(string tag) => scene.Find(o => o.tag == tag);
 		public object GetComponent(Type type) => components.Find(type.IsInstanceOfType);
