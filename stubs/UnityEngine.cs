@@ -89,11 +89,14 @@ namespace UnityEngine {
 
 		public static void Quit() => Environment.Exit(0);
 
-		// One frame: Start or Update, the coroutines, then what the network brought
+		// One frame: Start once, Update, the coroutines, then what the network brought
 		public static void Frame() {
 			foreach(MonoBehaviour component in GameObject.scene.SelectMany(o => o.components).ToArray()) {
-				MonoBehaviour.Call(component, component.started ? "Update" : "Start");
-				component.started = true;
+				if(!component.started) {
+					MonoBehaviour.Call(component, "Start");
+					component.started = true;
+				}
+				MonoBehaviour.Call(component, "Update");
 			}
 			MonoBehaviour.coroutines.RemoveAll(r => !(r.Current is WaitForSeconds wait && wait.end > DateTime.Now) && !r.MoveNext());
 			for(Action run; Network.received.TryDequeue(out run);) {
