@@ -43,9 +43,7 @@ public class ChatManager : MonoBehaviour {
 	}
 	
 	void Post() {
-		string sendMessage = userName + ": " + userMessage.Text;
-		
-		networkView.RPC("MessageToPost", RPCMode.All, sendMessage);
+		networkView.RPC("MessageToPost", RPCMode.All, userName + ": " + userMessage.Text);
 		userMessage.Text = string.Empty;
 		
 		
