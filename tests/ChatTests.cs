@@ -75,7 +75,8 @@ public class ChatTests : IDisposable {
 	public void UnnamedUsersChatAndBothScreensAndTheLogKeepEveryLine() {
 		// The joiner's first line keeps the host's earlier one
 		Copy host = Host("port 26005").Type("a1").Shows(": a1"), joiner = Joiner(0).Type("b1");
-		host.Shows(": b1").Type("a2");
+		// The host writes the log before it shows a2
+		host.Shows(": b1").Type("a2").Shows(": a2");
 		joiner.Shows(": a2");
 		string logs = "/Users/" + Environment.UserName + "/Library/Application Support/TelreLin/kirei chat/Chat Logs/";
 		foreach(string line in new string[] { "a1", "b1", "a2" }) {
